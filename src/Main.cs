@@ -14,7 +14,7 @@ namespace Launcher
     public partial class Main : Form
     {
         public static string homePath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\JalledexLite";
-        private static string bootstrapUri = "https://releases.example/main/Bootstrap.xml";
+        private static string bootstrapUri = Properties.Settings.Default.BootstrapUri;
         private static string bootstrapPath = homePath + "\\Bootstrap.xml";
         private static string updaterPath = homePath + "\\Updtr.exe";
         private static string jrePath = homePath + "\\jre";
@@ -263,15 +263,15 @@ namespace Launcher
         /// </summary>
         private void worker_DoWork(object sender, DoWorkEventArgs e)
         {
+            if (!Directory.Exists(homePath))
+            {
+                Directory.CreateDirectory(homePath);
+            }
+
             if (!readBootstrap(bootstrapPath))
             {
                 MessageBox.Show("Failed to fetch bootstrap data.");
                 Environment.Exit(0);
-            }
-
-            if (!Directory.Exists(homePath))
-            {
-                Directory.CreateDirectory(homePath);
             }
 
             // file download stuff
@@ -305,7 +305,7 @@ namespace Launcher
                             //update stage
                             stage = 5;
                             //downloads 
-                            net.DownloadFile(b.Path, clientPath);
+                            net.downloadFile(b.Path, clientPath);
                             // A mismatch is only logged. verifyDownload has already deleted the
                             // file, so the client is not started below.
                             if (!verifyDownload(clientPath, b.Checksum))
@@ -353,7 +353,7 @@ namespace Launcher
 
                                 //update stage
                                 stage = 8;
-                                net.DownloadFile(b.Path, zipPath);
+                                net.downloadFile(b.Path, zipPath);
                                 if (!verifyDownload(zipPath, b.Checksum))
                                 {
                                     Console.WriteLine("JRE checksum mismatch.");

@@ -1,0 +1,46 @@
+using System;
+using System.ComponentModel;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Launcher.Tests
+{
+    public class MainWindowTests
+    {
+        static FieldInfo Field(string name)
+        {
+            return typeof(Main).GetField(name, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance);
+        }
+
+        [Fact]
+        public void SplashHasItsImagesAndTimerShowsEachStage()
+        {
+            using (Main main = new Main())
+            {
+                Assert.Equal(FormBorderStyle.None, main.FormBorderStyle);
+                Assert.NotNull(((PictureBox)Field("logoBox").GetValue(main)).Image);
+                Assert.NotNull(new ComponentResourceManager(typeof(Main)).GetObject("$this.Icon"));
+
+                Label label = (Label)Field("stageLbl").GetValue(main);
+                ProgressBar bar = (ProgressBar)Field("statusBar").GetValue(main);
+                MethodInfo tick = typeof(Main).GetMethod("stageTimer_Tick", BindingFlags.NonPublic | BindingFlags.Instance);
+                Field("stage").SetValue(null, 5);
+                tick.Invoke(main, new object[] { null, EventArgs.Empty });
+                Assert.Equal("Downloading client", label.Text);
+                Assert.Equal(50, bar.Value);
+
+                // Stages without a text keep the last one.
+                Field("stage").SetValue(null, 6);
+                tick.Invoke(main, new object[] { null, EventArgs.Empty });
+                Assert.Equal("Downloading client", label.Text);
+                Assert.Equal(60, bar.Value);
+
+                Field("stage").SetValue(null, 10);
+                tick.Invoke(main, new object[] { null, EventArgs.Empty });
+                Assert.Equal("Starting client", label.Text);
+                Assert.Equal(100, bar.Value);
+            }
+        }
+    }
+}
