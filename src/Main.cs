@@ -334,9 +334,9 @@ namespace Launcher
                             if (File.Exists(updaterPath) && verifyDownload(updaterPath, b.Checksum))
                             {
                                 // The running executable is locked, so the new build goes to
-                                // updaterPath and is started with -update and the startup folder.
-                                // This process then exits to release its file.
-                                Process.Start(updaterPath, "-update " + Char + Application.StartupPath + Char + " " + Process.GetCurrentProcess());
+                                // updaterPath and is started with -update, this executable and its
+                                // process name. This process then exits to release its file.
+                                Process.Start(updaterPath, "-update " + Char + Application.ExecutablePath + Char + " " + Process.GetCurrentProcess().ProcessName);
                                 // close current process
                                 Environment.Exit(0);
                             }

@@ -16,7 +16,7 @@ namespace Launcher
         {
             // ProcessName has no .exe extension. Every process with that name is killed, not just
             // one.
-            foreach(Process pr in Process.GetProcesses().Where(pr => pr.ProcessName == taskname))
+            foreach(Process pr in Process.GetProcessesByName(taskname))
             {
                 pr.Kill();
             }
@@ -28,18 +28,18 @@ namespace Launcher
             bool updating = false;
             string fileToUpdate = string.Empty;
             string processToEnd= string.Empty;
-            // Update mode needs at least four arguments: args[1] must be -update, args[2] the file
-            // to replace and args[3] the process to end.
-            if (args.Length > 3)
+            // Update mode needs three arguments: args[0] must be -update, args[1] the file to
+            // replace and args[2] the process to end.
+            if (args.Length > 2)
             {
                 try
                 {
-                    string arg = args[1];
+                    string arg = args[0];
                     if (arg.Equals("-update"))
                     {
-                        fileToUpdate = args[2];
-                        processToEnd = args[3];
-                        
+                        fileToUpdate = args[1];
+                        processToEnd = args[2];
+                        updating = true;
                     }
                 }catch(Exception ex)
                 {
@@ -62,7 +62,7 @@ namespace Launcher
                         // The new copy is then started.
                         EndTask(processToEnd);
                         File.Delete(fileToUpdate);
-                        File.Copy(Application.StartupPath, fileToUpdate);
+                        File.Copy(Application.ExecutablePath, fileToUpdate);
                         Process.Start(fileToUpdate);
                     }
                 }catch

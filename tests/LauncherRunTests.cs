@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using Xunit;
 
 namespace Launcher.Tests
@@ -115,6 +116,25 @@ namespace Launcher.Tests
             Assert.Equal(0, Run());
             Assert.Single(Output.Split('\n'), line => line.StartsWith("Download completed."));
             Assert.Equal(2, File.ReadAllLines(log).Length);
+        }
+
+        [Fact]
+        public void DifferingLauncherIsReplacedAndTheNewCopyStartsClient()
+        {
+            Serve("--newer-launcher");
+            // The old launcher starts Updtr.exe and exits; the updater replaces it and starts it.
+            Assert.Equal(0, Run());
+            string log = Path.Combine(Home, "jre", "bin", "javaw.exe.log");
+            for (int i = 0; i < 600 && !File.Exists(log); i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.True(File.Exists(log), Output);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(work, "release", "Launcher.exe")), File.ReadAllBytes(Path.Combine(work, "app", "Launcher.exe")));
+            foreach (Process p in Process.GetProcessesByName("Launcher"))
+            {
+                p.WaitForExit(10000);
+            }
         }
 
         [Fact]
