@@ -66,7 +66,7 @@ namespace Launcher.Tests
             server.StandardOutput.ReadLine();
         }
 
-        Process Start()
+        void Start()
         {
             ProcessStartInfo info = new ProcessStartInfo("mono", Path.Combine(work, "app", "Launcher.exe"));
             info.UseShellExecute = false;
@@ -78,15 +78,31 @@ namespace Launcher.Tests
             launcher = Process.Start(info);
             launcher.OutputDataReceived += (sender, e) => { lock (output) { output.AppendLine(e.Data); } };
             launcher.BeginOutputReadLine();
-            return launcher;
         }
 
         int Run()
         {
-            Process p = Start();
-            Assert.True(p.WaitForExit(60000), "launcher did not exit: " + Output);
-            p.WaitForExit();
-            return p.ExitCode;
+            Start();
+            Assert.True(launcher.WaitForExit(60000), Output);
+            launcher.WaitForExit();
+            return launcher.ExitCode;
+        }
+
+        static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 600 && !done(); i++)
+            {
+                Thread.Sleep(100);
+            }
+        }
+
+        // The launcher prints text, then stays open: a message box blocks it, and starting the
+        // client would end it within 3 seconds.
+        void AssertStaysOpenAfter(string text)
+        {
+            WaitFor(() => Output.Contains(text));
+            Assert.False(launcher.WaitForExit(5000), Output);
+            Assert.Contains(text, Output);
         }
 
         public void Dispose()
@@ -125,10 +141,7 @@ namespace Launcher.Tests
             // The old launcher starts Updtr.exe and exits; the updater replaces it and starts it.
             Assert.Equal(0, Run());
             string log = Path.Combine(Home, "jre", "bin", "javaw.exe.log");
-            for (int i = 0; i < 600 && !File.Exists(log); i++)
-            {
-                Thread.Sleep(100);
-            }
+            WaitFor(() => File.Exists(log));
             Assert.True(File.Exists(log), Output);
             Assert.Equal(File.ReadAllBytes(Path.Combine(work, "release", "Launcher.exe")), File.ReadAllBytes(Path.Combine(work, "app", "Launcher.exe")));
             foreach (Process p in Process.GetProcessesByName("Launcher"))
@@ -141,8 +154,8 @@ namespace Launcher.Tests
         public void MismatchedClientIsDeletedAndNotStarted()
         {
             Serve("--wrong-checksum", "client");
-            // Starting the client would end the launcher within 3 seconds.
-            Assert.False(Start().WaitForExit(10000), Output);
+            Start();
+            AssertStaysOpenAfter("Unpacking jre...");
             Assert.Contains("Client checksum mismatch.", Output);
             Assert.False(File.Exists(Path.Combine(Home, "Client.jar")));
             Assert.True(Directory.Exists(Path.Combine(Home, "jre")));
@@ -153,15 +166,15 @@ namespace Launcher.Tests
         public void UnreachableListAndMissingRuntimeStopAtTheirMessage()
         {
             // Nothing listens on the port: the list cannot be fetched and the message box waits.
-            Assert.False(Start().WaitForExit(10000), Output);
-            Assert.Contains("Download completed.", Output);
+            Start();
+            AssertStaysOpenAfter("Download completed.");
             Assert.False(File.Exists(Path.Combine(Home, "Client.jar")));
             launcher.Kill();
 
             // The runtime's archive fails to download, leaving neither archive nor folder.
             Serve("--unserved", "jre");
-            Assert.False(Start().WaitForExit(10000), Output);
-            Assert.Contains("JRE checksum mismatch.", Output);
+            Start();
+            AssertStaysOpenAfter("JRE checksum mismatch.");
             Assert.True(File.Exists(Path.Combine(Home, "Client.jar")));
             Assert.False(File.Exists(Path.Combine(Home, "jre.zip")));
             Assert.False(Directory.Exists(Path.Combine(Home, "jre")));
