@@ -2,11 +2,10 @@
 """Stand-in for the release server: lays out a release folder and serves it over HTTP on 127.0.0.1.
 
 The folder gets Client.jar (any bytes stand in for the client), jre.zip holding jre/bin/javaw.exe
-(stubs/javaw.cs built with Mono's mcs), a launcher build, and Bootstrap.xml listing client, jre
-and launcher with each file's lowercase SHA-256.
+(stubs/javaw.cs built with Mono's mcs), the launcher build from src/bin/Debug/net48, and
+Bootstrap.xml listing client, jre and launcher with each file's lowercase SHA-256.
 
-usage: release_server.py FOLDER PORT [--launcher EXE] [--newer-launcher] [--wrong-checksum NAME]
-                         [--unserved NAME]
+usage: release_server.py FOLDER PORT [--newer-launcher] [--wrong-checksum NAME] [--unserved NAME]
 """
 import argparse, functools, hashlib, http.server, os, subprocess, zipfile
 
@@ -14,7 +13,6 @@ here = os.path.dirname(os.path.abspath(__file__))
 parser = argparse.ArgumentParser()
 parser.add_argument("folder")
 parser.add_argument("port", type=int)
-parser.add_argument("--launcher", default=os.path.join(here, "..", "src", "bin", "Debug", "net48", "Launcher.exe"))
 parser.add_argument("--newer-launcher", action="store_true", help="serve the launcher build with bytes appended")
 parser.add_argument("--wrong-checksum", choices=["client", "jre", "launcher"], help="list a checksum that does not match")
 parser.add_argument("--unserved", choices=["client", "jre", "launcher"], help="list it but serve no file")
@@ -32,7 +30,7 @@ with zipfile.ZipFile(place("jre.zip"), "w") as z:
     z.write(place("javaw.exe"), "jre/bin/javaw.exe")
 os.remove(place("javaw.exe"))
 
-with open(args.launcher, "rb") as f:
+with open(os.path.join(here, "..", "src", "bin", "Debug", "net48", "Launcher.exe"), "rb") as f:
     launcher = f.read()
 with open(place("Launcher.exe"), "wb") as f:
     f.write(launcher + (b"\0newer build" if args.newer_launcher else b""))
