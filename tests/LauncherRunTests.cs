@@ -50,6 +50,11 @@ namespace Launcher.Tests
             get { return Directory.GetDirectories(Path.Combine(work, "home", ".local", "share")).Single(); }
         }
 
+        string JavawLog
+        {
+            get { return Path.Combine(Home, "jre", "bin", "javaw.exe.log"); }
+        }
+
         string Output
         {
             get { lock (output) { return output.ToString(); } }
@@ -57,7 +62,6 @@ namespace Launcher.Tests
 
         void Serve(params string[] flags)
         {
-            server?.Kill();
             ProcessStartInfo info = new ProcessStartInfo("python3", string.Join(" ", new[] { Path.Combine(repo, "stubs", "release_server.py"), Path.Combine(work, "release"), port.ToString() }.Concat(flags)));
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
@@ -125,13 +129,12 @@ namespace Launcher.Tests
             Assert.Equal(0, Run());
             Assert.False(File.Exists(Path.Combine(Home, "Bootstrap.xml")));
             Assert.True(File.Exists(Path.Combine(Home, "jre.zip")));
-            string log = Path.Combine(Home, "jre", "bin", "javaw.exe.log");
-            Assert.Equal("-jar " + Path.Combine(Home, "Client.jar"), File.ReadAllLines(log).Single().Replace('\\', '/'));
+            Assert.Equal("-jar " + Path.Combine(Home, "Client.jar"), File.ReadAllLines(JavawLog).Single().Replace('\\', '/'));
 
             // Current files: only the release list is downloaded, and the client starts again.
             Assert.Equal(0, Run());
             Assert.Single(Output.Split('\n'), line => line.StartsWith("Download completed."));
-            Assert.Equal(2, File.ReadAllLines(log).Length);
+            Assert.Equal(2, File.ReadAllLines(JavawLog).Length);
         }
 
         [Fact]
@@ -140,9 +143,8 @@ namespace Launcher.Tests
             Serve("--newer-launcher");
             // The old launcher starts Updtr.exe and exits; the updater replaces it and starts it.
             Assert.Equal(0, Run());
-            string log = Path.Combine(Home, "jre", "bin", "javaw.exe.log");
-            WaitFor(() => File.Exists(log));
-            Assert.True(File.Exists(log), Output);
+            WaitFor(() => File.Exists(JavawLog));
+            Assert.True(File.Exists(JavawLog), Output);
             Assert.Equal(File.ReadAllBytes(Path.Combine(work, "release", "Launcher.exe")), File.ReadAllBytes(Path.Combine(work, "app", "Launcher.exe")));
             foreach (Process p in Process.GetProcessesByName("Launcher"))
             {
@@ -159,7 +161,7 @@ namespace Launcher.Tests
             Assert.Contains("Client checksum mismatch.", Output);
             Assert.False(File.Exists(Path.Combine(Home, "Client.jar")));
             Assert.True(Directory.Exists(Path.Combine(Home, "jre")));
-            Assert.False(File.Exists(Path.Combine(Home, "jre", "bin", "javaw.exe.log")));
+            Assert.False(File.Exists(JavawLog));
         }
 
         [Fact]

@@ -25,19 +25,21 @@ namespace Launcher.Tests
                 Label label = (Label)Field("stageLbl").GetValue(main);
                 ProgressBar bar = (ProgressBar)Field("statusBar").GetValue(main);
                 MethodInfo tick = typeof(Main).GetMethod("stageTimer_Tick", BindingFlags.NonPublic | BindingFlags.Instance);
-                Field("stage").SetValue(null, 5);
-                tick.Invoke(main, new object[] { null, EventArgs.Empty });
+                Action<int> show = stage =>
+                {
+                    Field("stage").SetValue(null, stage);
+                    tick.Invoke(main, new object[] { null, EventArgs.Empty });
+                };
+                show(5);
                 Assert.Equal("Downloading client", label.Text);
                 Assert.Equal(50, bar.Value);
 
                 // Stages without a text keep the last one.
-                Field("stage").SetValue(null, 6);
-                tick.Invoke(main, new object[] { null, EventArgs.Empty });
+                show(6);
                 Assert.Equal("Downloading client", label.Text);
                 Assert.Equal(60, bar.Value);
 
-                Field("stage").SetValue(null, 10);
-                tick.Invoke(main, new object[] { null, EventArgs.Empty });
+                show(10);
                 Assert.Equal("Starting client", label.Text);
                 Assert.Equal(100, bar.Value);
             }
