@@ -41,6 +41,13 @@ namespace Launcher
                 timeout = value;
             }
         }
+        protected override WebRequest GetWebRequest(Uri address)
+        {
+            WebRequest request = base.GetWebRequest(address);
+            request.Timeout = timeout;
+            return request;
+        }
+
         private void Networking_ProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
             Console.WriteLine("{0} / {1} bytes. {2} % completed", e.BytesReceived, e.TotalBytesToReceive, e.ProgressPercentage);
@@ -92,10 +99,12 @@ namespace Launcher
         public void downloadTextFile(string url, string path)
         {
             string text = this.downloadString(url);
-            System.IO.StreamWriter file = new StreamWriter(path);
-            file.Write(text);
-            file.Flush();
-            file.Close();
+            using (System.IO.StreamWriter file = new StreamWriter(path))
+            {
+                file.Write(text);
+                file.Flush();
+                file.Close();
+            }
         }
     }
 }

@@ -19,6 +19,7 @@ namespace Launcher
             foreach(Process pr in Process.GetProcessesByName(taskname))
             {
                 pr.Kill();
+                pr.WaitForExit();
             }
         }
 
