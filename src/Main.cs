@@ -25,7 +25,7 @@ namespace Launcher
        /// <summary>
        /// Quote character used to wrap paths in process arguments so spaces do not split them.
        /// </summary>
-       private static string Char = "\"";
+       private static string quote = "\"";
         //status stages
         private static int stage = 0;
 
@@ -176,7 +176,7 @@ namespace Launcher
         {
             if (File.Exists(javawPath))
             {
-                Process.Start(javawPath, "-jar " + Char + clientPath + Char);
+                Process.Start(javawPath, "-jar " + quote + clientPath + quote);
 
             }else
             {
@@ -336,7 +336,7 @@ namespace Launcher
                                 // The running executable is locked, so the new build goes to
                                 // updaterPath and is started with -update, this executable and its
                                 // process name. This process then exits to release its file.
-                                Process.Start(updaterPath, "-update " + Char + Application.ExecutablePath + Char + " " + Process.GetCurrentProcess().ProcessName);
+                                Process.Start(updaterPath, "-update " + quote + Application.ExecutablePath + quote + " " + Process.GetCurrentProcess().ProcessName);
                                 // close current process
                                 Environment.Exit(0);
                             }
