@@ -113,11 +113,10 @@ namespace Launcher
         {
             if (File.Exists(zipPath))
             {
-                string extractPath = homePath;
                 stage = 9;
                 if (!Directory.Exists(jrePath))
                 {
-                    ZipFile.ExtractToDirectory(zipPath, extractPath);
+                    ZipFile.ExtractToDirectory(zipPath, homePath);
                 }
             }
             

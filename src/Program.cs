@@ -35,8 +35,7 @@ namespace Launcher
             {
                 try
                 {
-                    string arg = args[0];
-                    if (arg.Equals("-update"))
+                    if (args[0].Equals("-update"))
                     {
                         fileToUpdate = args[1];
                         processToEnd = args[2];
